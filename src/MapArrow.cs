@@ -1,0 +1,32 @@
+using UnityEngine;
+
+[AddComponentMenu("MiniMap/Map arrow")]
+public class MapArrow : MonoBehaviour
+{
+	private RectTransform _arrowRect;
+	
+	public RectTransform ArrowRect
+	{
+		get
+		{
+			if (!_arrowRect)
+			{
+				_arrowRect = GetComponent<RectTransform>();
+				
+				if (!_arrowRect)
+				{
+					Debug.LogError("RectTransform not found. MapArrow script must by attached to an Image.");
+				}
+			}
+			return _arrowRect;
+		}
+	}
+
+	/// <summary>
+	/// Sets world rotation, so any rotation of parent objects is overridden.
+	/// </summary>
+	public void rotate(Quaternion quat)
+	{
+		ArrowRect.rotation = quat;
+	}
+}
