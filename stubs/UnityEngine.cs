@@ -508,6 +508,19 @@ namespace UnityEngine
 			next = null;
 			Application.loadedLevelName = scene;
 			builders[scene]();
+			StartAll();
+		}
+
+		// Start runs as the scene loads, before the player can act, and for a behaviour added later,
+		// at the start of the next frame.
+		static void StartAll()
+		{
+			foreach (MonoBehaviour b in Behaviours())
+				if (!b.started)
+				{
+					b.started = true;
+					b.Call("Start");
+				}
 		}
 
 		static MonoBehaviour[] Behaviours() =>
@@ -517,12 +530,7 @@ namespace UnityEngine
 		{
 			frame++;
 			Time.now += Time.deltaTime;
-			foreach (MonoBehaviour b in Behaviours())
-				if (!b.started)
-				{
-					b.started = true;
-					b.Call("Start");
-				}
+			StartAll();
 			Physics.Step();
 			foreach (MonoBehaviour b in Behaviours())
 				b.Call("Update");
