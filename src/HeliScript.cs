@@ -121,9 +121,7 @@ public class HeliScript : MonoBehaviour {
 		
 		Vector2 push= new Vector2(Mathf.Abs(moveJoystick.GetPosition().x),Mathf.Abs(moveJoystick.GetPosition().y));
 		
-		// Both axes must be non-zero, so a joystick pushed purely along one axis is treated as
-		// centred.
-		if (push.x != 0 && push.y != 0)
+		if (push.x != 0 || push.y != 0)
 		{
 			if(moveJoystick.GetPosition().x < -0.3f && fwd>0.2f)
 			{
@@ -225,13 +223,12 @@ public class HeliScript : MonoBehaviour {
 	void OnCollisionEnter(Collision other)
 	{
 		Debug.Log (other.gameObject.name);
-		// A missile hit starts LevelFailed without touching levelEndCount, so a later landing can
-		// still run Complete.
-		if(other.gameObject.CompareTag("Missile"))
+		if(other.gameObject.CompareTag("Missile") && levelEndCount==0)
 		{
 			ExplosionSound.Play();
 			Debug.Log("Missile lag gya");
 					StartCoroutine("LevelFailed");
+			levelEndCount++;
 			rigidbody.isKinematic = true;
 		}
 		if (other.gameObject.name == "Plane" || other.gameObject.tag == "Building")

@@ -15,9 +15,7 @@ public class UIMainMenu : MonoBehaviour
 	void Update () 
 	{
 
-		// GetKey is true on every frame the key is held, so the interstitial call and panel swap
-		// repeat each frame.
-		if(Input.GetKey(KeyCode.Escape)) 
+		if(Input.GetKeyDown(KeyCode.Escape)) 
 		{
 			AdsManager.showHeyzapIntrestitial();
 			gamePanel.SetActive(false);

@@ -441,8 +441,9 @@ namespace UnityEngine
 		public static int touchCount => touches.Count;
 		public static Touch GetTouch(int index) => touches[index];
 		public static bool GetKey(KeyCode key) => held.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldBefore.Contains(key);
 		public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0);
-		public static bool GetMouseButtonDown(int button) => held.Contains(KeyCode.Mouse0) && !heldBefore.Contains(KeyCode.Mouse0);
+		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0);
 		public static bool GetMouseButtonUp(int button) => !held.Contains(KeyCode.Mouse0) && heldBefore.Contains(KeyCode.Mouse0);
 		internal static void EndFrame() => heldBefore = new HashSet<KeyCode>(held);
 	}
