@@ -1,4 +1,5 @@
 // The scenes, built from the game's classes with their fields set as each scene holds them.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,13 +14,8 @@ public static class Scenes
 	}
 
 	// The first behaviour of type T in the scene.
-	public static T Find<T>() where T : Component
-	{
-		foreach (GameObject o in Engine.objects)
-			if (o.GetComponent<T>())
-				return o.GetComponent<T>();
-		return null;
-	}
+	public static T Find<T>() where T : Component =>
+		Engine.objects.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c);
 
 	static GameObject Make(string name, Transform parent = null, bool active = true)
 	{

@@ -163,7 +163,7 @@ namespace UnityEngine
 		}
 		public bool CompareTag(string tag) => this.tag == tag;
 		public void SetActive(bool value) => activeSelf = value;
-		public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();
+		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public T AddComponent<T>() where T : Component, new()
 		{
