@@ -206,9 +206,8 @@ public class HeliScript : MonoBehaviour {
 		}
 
 		aeroSound.pitch = fwd;
-		// sp keeps this frame's unscaled speed (fwd*10) because the static speed field is rescaled
-		// early in the next Update; the landing check compares sp against 50.
-		sp = speed;
+		// sp keeps this frame's speed in the shown kph (fwd*1000), the unit of the landing check's 50.
+		sp = speed*100;
 	}
 
 	public void HandBrakePressed()
@@ -258,7 +257,7 @@ public class HeliScript : MonoBehaviour {
 		{
 			brakePoint = true;
 		}
-		// Completes only when the last frame's unscaled speed is under 50, i.e. fwd below 5.
+		// Completes only when the last frame's speed is under 50 kph, i.e. fwd below 0.05.
 		if (other.gameObject.tag == "LandingPoint" && sp<50)
 		{
 			Brake = true;

@@ -217,12 +217,22 @@ public class GameTests
 		Assert.Equal(0, joystick.GetPosition().x);
 	}
 
+	// The hand brake stops the heli, which is then put on the pad.
+	static void StopOnThePad(HeliScript heli)
+	{
+		heli.HandBrakePressed();
+		Frames(300);
+		Fly(heli, 50, 1990, 10);
+	}
+
 	[Fact]
-	public void LandingOnThePadCompletesTheLevel()
+	public void OnlyASlowLandingOnThePadCompletesTheLevel()
 	{
 		HeliScript heli = Fly(Level(1), 50, 1700, 150);
-		Assert.True(heli.levelCompletedSound.isPlaying);
+		Assert.False(heli.levelCompletedSound.isPlaying);
 		Assert.True(heli.HandBrakeButton.activeSelf && heli.FwdRevButton.activeSelf);
+		StopOnThePad(heli);
+		Assert.True(heli.levelCompletedSound.isPlaying);
 		Frames(60);
 		Assert.True(GamePlayValues.islevelCompleted);
 		Assert.False(GamePlayValues.isLevelFailed);
@@ -255,7 +265,8 @@ public class GameTests
 	public void AFailureBeforeThePadLeavesTheLevelUncompleted(float y, float z)
 	{
 		HeliScript heli = Fly(Level(1), y, z, 100);
-		Fly(heli, 50, 1990, 100);
+		StopOnThePad(heli);
+		Frames(100);
 		Assert.True(GamePlayValues.isLevelFailed);
 		Assert.False(GamePlayValues.islevelCompleted);
 	}
