@@ -230,7 +230,7 @@ public class HeliScript : MonoBehaviour {
 			levelEndCount++;
 			rigidbody.isKinematic = true;
 		}
-		if (other.gameObject.name == "Plane" || other.gameObject.tag == "Building")
+		if ((other.gameObject.name == "Plane" || other.gameObject.tag == "Building") && levelEndCount==0)
 		{
 			foreach(ContactPoint contact in other.contacts)
 			{
@@ -240,6 +240,7 @@ public class HeliScript : MonoBehaviour {
 				Transform explosionInstance = Instantiate(explosion, contact.point, Quaternion.identity) as Transform;
 			}
 			StartCoroutine("LevelFailed");
+			levelEndCount++;
 		}
 	}
 
