@@ -12,7 +12,7 @@ public class rotationScript : MonoBehaviour
     void Update()
     {
         // The spin step per frame grows with HeliScript.speed.
-        transform.Rotate(transform.rotation.x, transform.rotation.y, transform.rotation.z + Time.deltaTime + 10f + HeliScript.speed * 3);
+        transform.Rotate(0, 0, Time.deltaTime + 10f + HeliScript.speed * 3);
 
     }
 }
