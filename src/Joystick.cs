@@ -57,7 +57,7 @@ public class Joystick : MonoBehaviour
                     if (Input.GetTouch(i).fingerId == fingerId) OnMouseDragEvent(Input.GetTouch(i).position);
                 }
 
-                if (Input.GetTouch(i).phase == TouchPhase.Ended)
+                if (Input.GetTouch(i).phase == TouchPhase.Ended || Input.GetTouch(i).phase == TouchPhase.Canceled)
                 {
                     if (Input.GetTouch(i).fingerId == fingerId)
                     {

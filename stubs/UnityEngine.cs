@@ -421,7 +421,7 @@ namespace UnityEngine
 	}
 
 	public enum KeyCode { Q, E, Escape, Mouse0 }
-	public enum TouchPhase { Began, Moved, Ended }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
 	public struct Touch
