@@ -90,8 +90,6 @@ public class HeliScript : MonoBehaviour {
 			fwd = Mathf.Lerp(fwd, 0, Time.deltaTime);
 		}
 
-		Vector3 dwnRay = transform.TransformDirection(Vector3.down);
-		
 		// When the downward ray hits nothing, distanceToGround keeps the last frame's value and
 		// grounded stays unchanged.
 		if(Physics.Raycast(transform.position, -Vector3.up, out hit))
@@ -111,7 +109,7 @@ public class HeliScript : MonoBehaviour {
 		
 		speed = (float)Math.Round(speed,2);
 		// Rounded to two decimals then scaled by 100 and floored, so a raw 0.437 shows as 43; this
-		// overwrites the static speed until line 184 recomputes it from fwd.
+		// overwrites the static speed until the end of Update recomputes it from fwd.
 		speed = speed*100;
 		speed = Mathf.Floor(speed);
 
@@ -237,7 +235,7 @@ public class HeliScript : MonoBehaviour {
 				print (contact.thisCollider.name + " hits " + contact.otherCollider.name);
 				Debug.DrawRay(contact.point, contact.normal, Color.white);
 
-				Transform explosionInstance = Instantiate(explosion, contact.point, Quaternion.identity) as Transform;
+				Instantiate(explosion, contact.point, Quaternion.identity);
 			}
 			StartCoroutine("LevelFailed");
 			levelEndCount++;

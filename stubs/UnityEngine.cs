@@ -21,7 +21,6 @@ namespace UnityEngine
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public Vector3 normalized => magnitude > 0 ? this / magnitude : this;
 		public float this[int i]
@@ -212,7 +211,6 @@ namespace UnityEngine
 			rotation = new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 		public void Translate(float x, float y, float z) => position = position + rotation * new Vector3(x, y, z);
-		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 	}
 
 	public class RectTransform : Transform
