@@ -29,7 +29,7 @@ public class HeliScript : MonoBehaviour {
 	public GameObject FwdRevButton;
 	private bool Brake;
 	private bool brakePoint;
-	private float rotation;
+	private float verticalSpeed;
 	private int score;
 	private int levelNo;
 	float sp;
@@ -161,15 +161,15 @@ public class HeliScript : MonoBehaviour {
 					iTween.RotateTo(HeliMesh.gameObject, iTween.Hash("z",0, "time",1.6f, "easetype",iTween.EaseType.linear,"islocal",true));
 					iTween.RotateTo(HeliObject.gameObject, iTween.Hash("x", 0, "time",1.6f,"easetype",iTween.EaseType.linear,"islocal",true));
 				}
-				rotation = Mathf.Lerp(rotation, -1.7f, Time.deltaTime);
-				transform.Translate(0, rotation, 0);
+				verticalSpeed = Mathf.Lerp(verticalSpeed, -1.7f, Time.deltaTime);
+				transform.Translate(0, verticalSpeed, 0);
 			}else if(moveJoystick.GetPosition().y < -0.3f && (distanceToGround >1 || speed>500) && forwardDirection && accel.value!=0)
 		   {
 					iTween.RotateTo(HeliObject.gameObject,
 					                iTween.Hash("x", -25, "time", 4f, "easetype", iTween.EaseType.easeInOutQuad,"islocal",true));
-					rotation = Mathf.Lerp(rotation, 1.7f, Time.deltaTime);
+					verticalSpeed = Mathf.Lerp(verticalSpeed, 1.7f, Time.deltaTime);
 				
-					transform.Translate(0, rotation, 0);
+					transform.Translate(0, verticalSpeed, 0);
 		   }else
 				{
 					iTween.RotateTo(HeliObject.gameObject, iTween.Hash("x", 0, "time", 2f,"easetype",iTween.EaseType.easeInOutQuad,"islocal",true));
