@@ -122,9 +122,9 @@ public class Joystick : MonoBehaviour
         plane.Raycast(mRay, out dist);
         Vector3 pos = mRay.GetPoint(dist);
         Vector3 v3Pos = pos + v3Offset;
-        Vector3 newPostion = v3Pos - oldPosition;
+        Vector3 newPosition = v3Pos - oldPosition;
         // Keeps the knob within radius world units of the rest position.
-        transform.position = oldPosition + Vector3.ClampMagnitude(newPostion, radius);
+        transform.position = oldPosition + Vector3.ClampMagnitude(newPosition, radius);
     }
 
     private void OnMouseUpEvent(Vector2 touch)
