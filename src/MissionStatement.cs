@@ -14,7 +14,7 @@ public class MissionStatement : MonoBehaviour
     public Text textComp;
     public float letterPause = 0.05F;
     bool finish = false;
-    int n;
+    int lettersLeft;
 
 
     // Start is called before the first frame update
@@ -23,13 +23,13 @@ public class MissionStatement : MonoBehaviour
         message = textComp.text;
         textComp.text = string.Empty;
         StartCoroutine(TypeText());
-        // n counts letters still to type. Setting it after StartCoroutine works because the
-        // coroutine only decrements it after its first yield.
-        n = message.Length;
+        // Setting lettersLeft after StartCoroutine works because the coroutine only counts it
+        // down after its first yield.
+        lettersLeft = message.Length;
     }
     void Update()
     {
-        if (n == 0 | finish == true)
+        if (lettersLeft == 0 | finish == true)
         {
             typeSound.Stop();
         }
@@ -50,7 +50,7 @@ public class MissionStatement : MonoBehaviour
             // Waits one frame plus letterPause between letters.
             yield return 0;
             yield return new WaitForSeconds(letterPause);
-            n--;
+            lettersLeft--;
         }
        
         
